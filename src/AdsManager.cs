@@ -141,6 +141,7 @@ public class AdsManager : MonoBehaviour
     {
         if (FancyMob.IsBannerAdAvailable())
         {
+            FancyMob.ShowBannerAd();
         }
         else
         {
@@ -231,8 +232,8 @@ public class AdsManager : MonoBehaviour
         currentLevelUpEffect.transform.localScale = new Vector3(1, 1, 1);
         Destroy(currentLevelUpEffect, 5);
 
-        // The target is eight times the current hp. 100 climbs to 800 over 1 second.
-        int targetHp = GameInstance.instance.currentHp * 8;
+        // The target is three times the current hp. 100 climbs to 300 over 1 second.
+        int targetHp = GameInstance.instance.currentHp * 3;
         int currentHp = GameInstance.instance.currentHp;
         float passedTime = 0;
         float duration = 1.0f;
