@@ -40,6 +40,17 @@ public abstract class GameTest : IDisposable
         return scene;
     }
 
+    /// <summary>Puts the player just beside the AI, touching it.</summary>
+    protected static void RunInto(AIScript ai) => MovePlayer(ai.transform.position.x - 0.8f, ai.transform.position.z);
+
+    /// <summary>The scene loaded, the start button pressed and one frame run; the first AI.</summary>
+    protected static AIScript StartRound()
+    {
+        Load().startButton.onClick.Invoke();
+        Engine.Step();
+        return Game.ais[0];
+    }
+
     protected JObject SaveFile() => JObject.Parse(File.ReadAllText(Path.Combine(saveFolder, "save")));
 
     /// <summary>Puts the player at x, z on its current height and runs a few physics steps.</summary>

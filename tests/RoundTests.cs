@@ -134,22 +134,18 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void PlayerHitsKillsWinsAndLoses()
+    public void PlayerHitsAWeakerAiKillsWithStreakSoundsAndWinsOnTheLast()
     {
-        Scene scene = Load();
-        scene.startButton.onClick.Invoke();
-        Engine.Step();
-        AIScript ai = Game.ais[0];
+        AIScript ai = StartRound();
         ai.hp = 60;
         Game.currentHp = 100;
-        Vector3 hitAt = ai.transform.position - new Vector3(0.8f, 0, 0);
-        Player.transform.position = new Vector3(hitAt.x, Player.transform.position.y, 0);
-        Engine.Run(0.05f);
+        float hitX = ai.transform.position.x - 0.8f;
+        RunInto(ai);
         Assert.Equal(35, ai.hp);
         Assert.Equal(125, Game.currentHp);
         DiamondSript dropped = Object.FindObjectsOfType<DiamondSript>().Single(d => d.onlyCanBeEatenAfterPassedTime);
         Engine.Run(0.5f);
-        Assert.True(Player.transform.position.x < hitAt.x - 2);
+        Assert.True(Player.transform.position.x < hitX - 2);
         Engine.Run(1.3f);
         Assert.True(dropped.onlyCanBeEatenAfterPassedTime);
         Engine.Run(0.3f);
@@ -161,13 +157,13 @@ public class RoundTests : GameTest
         {
             AIScript next = Game.ais[0];
             next.hp = 1;
-            MovePlayer(next.transform.position.x - 0.8f, next.transform.position.z);
+            RunInto(next);
             Assert.False(next);
             Assert.Equal(i + 1, Game.killNum);
             Assert.Equal(streak[i], Audio.audioPlayer.clip.name);
+            Assert.Equal(i == streak.Length - 1, Game.isEnded);
             MovePlayer(0, 0);
         }
-        Assert.True(Game.isEnded);
         Assert.True(Player);
         Assert.False(Player.currentTuoluo.animator.GetBool("roll"));
         Assert.Equal(50, (int)SaveFile()["BestScore"]);
@@ -176,13 +172,10 @@ public class RoundTests : GameTest
     [Fact]
     public void StrongerAiTakesThePlayersLastHpAndTheRoundIsLost()
     {
-        Scene scene = Load();
-        scene.startButton.onClick.Invoke();
-        Engine.Step();
-        AIScript ai = Game.ais[0];
+        AIScript ai = StartRound();
         ai.hp = 200;
         Game.currentHp = 10;
-        MovePlayer(ai.transform.position.x - 0.8f, ai.transform.position.z);
+        RunInto(ai);
         Assert.Equal(210, ai.hp);
         Assert.Equal(0, Game.currentHp);
         Assert.True(Game.isEnded);
@@ -193,10 +186,7 @@ public class RoundTests : GameTest
     [Fact]
     public void AiPatrolsChasesAWeakerPlayerAndGivesUpOnAStrongerOne()
     {
-        Scene scene = Load();
-        scene.startButton.onClick.Invoke();
-        Engine.Step();
-        AIScript ai = Game.ais[0];
+        AIScript ai = StartRound();
         Vector3 start = ai.transform.position;
         Engine.Run(0.5f);
         Assert.Equal(AIScript.AiStatus.Patrol, ai.aiStatus);

@@ -6,13 +6,6 @@ using Xunit;
 /// <summary>The rules the jobs rest on.</summary>
 public class RuleTests : GameTest
 {
-    static AIScript StartRound()
-    {
-        Load().startButton.onClick.Invoke();
-        Engine.Step();
-        return Game.ais[0];
-    }
-
     [Fact]
     public void HpMapsToScaleOnBothSidesOfOriginHp()
     {
@@ -80,7 +73,7 @@ public class RuleTests : GameTest
         AIScript ai = StartRound();
         ai.hp = 400;
         Game.currentHp = 1000;
-        MovePlayer(ai.transform.position.x - 0.8f, ai.transform.position.z);
+        RunInto(ai);
         Assert.Equal(150, ai.hp);
         Assert.Equal(1, Player.impulseSource.impulseCount);
         Assert.Equal(AIScript.AiStatus.Jump, ai.aiStatus);
@@ -88,7 +81,7 @@ public class RuleTests : GameTest
         AIScript strong = Game.ais[1];
         strong.hp = 2000;
         Game.currentHp = 1000;
-        MovePlayer(strong.transform.position.x - 0.8f, strong.transform.position.z);
+        RunInto(strong);
         Assert.Equal(3, Player.impulseSource.impulseCount);
         Assert.NotEqual(AIScript.AiStatus.Jump, strong.aiStatus);
     }
