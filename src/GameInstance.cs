@@ -13,7 +13,6 @@ public class GameInstance : MonoBehaviour
     public PlayerControllerScript playerControllerScript;
     public PrefabManager prefabManager;
     public Transform[] aiSpawnPoints;
-    [Header("容纳 +hp 文字的容器")]
     public Transform addHpTextContainer;
 
     [HideInInspector] public int currentHp;
