@@ -15,7 +15,6 @@ public class Scene
     public Button startButton, shopOpenButton, shopCloseButton, trippleHpButton, trippleGoldButton, goldButton;
     public Text goldText;
     public BuildingScript building, bigBuilding;
-    public GameObject fragments;
     public TreeScript tree;
     public VehicleScript vehicle;
     public DiamondSpawner spawner;
@@ -195,7 +194,6 @@ public static class GameScene
         groundObject.AddComponent<BoxCollider>().size = new Vector3(400, 1, 400);
 
         scene.building = Building("Building", 10, 32, 0, 3, canvas.transform);
-        scene.fragments = scene.building.fragments;
         scene.bigBuilding = Building("BigBuilding", 500, 0, 40, 10, canvas.transform);
         HideBigBuildingScript hide = scene.bigBuilding.gameObject.AddComponent<HideBigBuildingScript>();
         hide.buildingScript = scene.bigBuilding;

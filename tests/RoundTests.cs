@@ -97,11 +97,12 @@ public class RoundTests : GameTest
         Engine.Run(0.3f);
         Assert.Equal(Color.white, scene.building.text.color);
 
+        GameObject fragments = scene.building.fragments;
         MovePlayer(32, -6);
         Game.currentHp = 11;
         MovePlayer(32, 0);
         Assert.False(scene.building);
-        Assert.True(scene.fragments.activeSelf);
+        Assert.True(fragments.activeSelf);
         Assert.Equal(10, Game.score);
         Assert.Same(Audio.houseBroken, Audio.HouseBrokenSource.clip);
 
