@@ -31,13 +31,16 @@ public class ConfigPannel : MonoBehaviour
         {
             GameStatus.instance.audioManager.Mute();
         }
+        // Unassigned while SaveLoad's constructor restores the file's own values.
+        GameStatus.instance.saveLoad?.SaveConfig(!muteToggle.isOn, ShakeToggle.isOn);
     }
 
     /// <summary>
-    /// Checked allows vibration. Neither handler writes the save file.
+    /// Checked allows vibration.
     /// </summary>
     public void OnSHakedCheckChanged(bool isChecked)
     {
         GameStatus.instance.SetCanVibrate(isChecked);
+        GameStatus.instance.saveLoad?.SaveConfig(!muteToggle.isOn, ShakeToggle.isOn);
     }
 }

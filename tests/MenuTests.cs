@@ -68,6 +68,19 @@ public class MenuTests : GameTest
         Config.ShakeToggle.isOn = true;
         Status.Vibrate();
         Assert.Equal(1, Handheld.vibrateCount);
+
+        // Both choices are saved, and a start on that save (Mute true) restores them.
+        Config.muteToggle.isOn = false;
+        Config.ShakeToggle.isOn = false;
+        Assert.True((bool)SaveFile()["Mute"]);
+        Assert.False((bool)SaveFile()["CanVibrate"]);
+        Engine.Reset();
+        Load();
+        Assert.False(Config.muteToggle.isOn);
+        Assert.False(Config.ShakeToggle.isOn);
+        Assert.All(Audio.GetComponentsInChildren<AudioSource>(), s => Assert.True(s.mute));
+        Status.Vibrate();
+        Assert.Equal(0, Handheld.vibrateCount);
     }
 
     [Fact]
