@@ -113,10 +113,10 @@ public class AdsManager : MonoBehaviour
 
     public void UI_ShowIntersitial()
     {
-        if (FancyMob.IsFullscreenVideoAdAvailable())
+        if (FancyMob.IsInterstitialAdAvailable())
         {
             GameStatus.instance.count = 0;
-            FancyMob.ShowFullscreenVideoAd();
+            FancyMob.ShowInterstitialAd();
         }
         else
         {

@@ -36,7 +36,7 @@ public class DiamondSript : MonoBehaviour
         if (passedTime < 2.0f)
         {
             passedTime = Mathf.Clamp(passedTime + Time.deltaTime, 0.0f, 2.0f);
-            r.AddForce(Vector3.up * -10, ForceMode.Force);
+            r.AddForce(Vector3.up * -10 * Time.deltaTime, ForceMode.Impulse);
         }
         else
         {
@@ -72,9 +72,11 @@ public class DiamondSript : MonoBehaviour
             moveSpeed = Mathf.Clamp(moveSpeed + Time.deltaTime * 0.5f, 0, 5f);
             yield return null;
         }
-        // If the target vanishes, physics is restored so the gem drops where it is.
+        // If the target vanishes, physics is restored and the claim released, so the gem drops
+        // where it is and can be claimed again.
         if (null == target || false == target.activeSelf)
         {
+            target = null;
             r.useGravity = true;
             r.isKinematic = false;
             s.isTrigger = false;

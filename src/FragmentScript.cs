@@ -36,7 +36,7 @@ public class FragmentScript : MonoBehaviour
         // The extra downward pull grows by 50 each second, so the fall speeds up the longer the
         // fragment flies.
         downspeed += 50.0f * Time.deltaTime;
-        r.AddForce(new Vector3(0, -downspeed, 0), ForceMode.Acceleration);
+        r.AddForce(new Vector3(0, -downspeed * Time.deltaTime, 0), ForceMode.VelocityChange);
     }
 
     private void OnCollisionEnter(Collision collision)

@@ -28,7 +28,7 @@ public class TreeScript : MonoBehaviour
         if(isJumping)
         {
             downspeed += 50.0f * Time.deltaTime;
-            r.AddForce(new Vector3(0, -downspeed, 0), ForceMode.Acceleration);
+            r.AddForce(new Vector3(0, -downspeed * Time.deltaTime, 0), ForceMode.VelocityChange);
             transform.Rotate(axis, rotateSpeed * Time.deltaTime, Space.Self);
         }
     }

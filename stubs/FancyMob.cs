@@ -34,6 +34,7 @@ namespace Fancy.Mob
             shown.Add("RewardedVideo");
             onComplete(videoWatched);
         }
+        public static void ShowInterstitialAd() => shown.Add("Interstitial");
         public static void ShowFullscreenVideoAd() => shown.Add("FullscreenVideo");
         public static void ShowBannerAd() => shown.Add("Banner");
         public static void HideBannerAd() => shown.Add("HideBanner");

@@ -83,6 +83,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
+            if (isKinematic) return;
             if (mode == ForceMode.Force) acceleration += force / mass;
             else if (mode == ForceMode.Acceleration) acceleration += force;
             else if (mode == ForceMode.Impulse) velocity += force / mass;
