@@ -230,7 +230,7 @@ public class PlayerControllerScript : MonoBehaviour
     /// This is the same as ChangeTuoLuo, but uses the given name and does not touch the saved
     /// selection.
     /// </summary>
-    public void TryToEquipLuotuo(string tuoluoName)
+    public void TryToEquipTuoluo(string tuoluoName)
     {
         for (int i = 0; i < tuoluos.Length; i++)
         {

@@ -73,7 +73,7 @@ public class SelectTuoluoItem : MonoBehaviour
         if (flag)
         {
             GameStatus.instance.audioManager.PlayAudio("openGameType");
-            GameInstance.instance.playerControllerScript.TryToEquipLuotuo(tuoluoScriptableObject.tuoluoName);   
+            GameInstance.instance.playerControllerScript.TryToEquipTuoluo(tuoluoScriptableObject.tuoluoName);   
         }
     }
 
