@@ -267,8 +267,8 @@ public class AIScript : MonoBehaviour
         // 2000 or more stays at size 10 and radius 0.1.
         if (hp >= GameInstance.instance.originHp)
         {
-            float half = 2000.0f;
-            float weight = hp / 1.0f / half;
+            float maxNormal = 2000.0f;
+            float weight = hp / 1.0f / maxNormal;
             //参数形式为normalizedHp此怪物hp / 最大值hp
             sizeResult = Mathf.Lerp(1, 10, weight);
             radiusResult = Mathf.Lerp(2, 0.1f, weight);
@@ -276,9 +276,9 @@ public class AIScript : MonoBehaviour
         else
         {
             // Below originHp the weight is hp / 24. hp 12 gives size 0.75 and radius 1.5625.
-            float minNoraml = 24;
+            float minNormal = 24;
             //参数形式为normalizedHp此怪物hp / 最大值hp
-            float weight = hp / 1.0f / minNoraml;
+            float weight = hp / 1.0f / minNormal;
             sizeResult = Mathf.Lerp(0.5f, 1, weight);
             radiusResult = Mathf.Lerp(1.125f, 2, weight);
         }

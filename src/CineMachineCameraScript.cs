@@ -23,9 +23,9 @@ public class CineMachineCameraScript : MonoBehaviour
         {
             // hp/2000 is the lerp factor, which Lerp clamps to 0..1. hp 1000 gives distance 22.5
             // and arm 45. Any hp of 2000 or more gives the maxima.
-            float addedHp = GameInstance.instance.currentHp / 2000.0f;
-            f.CameraDistance = Mathf.Lerp(minCameraDistance, maxCameraDistance,  addedHp);
-            f.VerticalArmLength = Mathf.Lerp(minVerticalArmLength, maxVerticalArmLength, addedHp);
+            float weight = GameInstance.instance.currentHp / 2000.0f;
+            f.CameraDistance = Mathf.Lerp(minCameraDistance, maxCameraDistance,  weight);
+            f.VerticalArmLength = Mathf.Lerp(minVerticalArmLength, maxVerticalArmLength, weight);
         }
     }
 }

@@ -264,10 +264,10 @@ public class PlayerControllerScript : MonoBehaviour
         Collider[] colliders = Physics.OverlapSphere(gameObject.transform.position, c.radius * transform.localScale.x + 1.5f, 1 << LayerMask.NameToLayer("Diamond"));
         for (int i = 0; i < colliders.Length; i++)
         {
-            DiamondSript t = colliders[i].gameObject.GetComponent<DiamondSript>();
-            if (null == t.target || false == t.target.activeSelf)
+            DiamondSript diamondScript = colliders[i].gameObject.GetComponent<DiamondSript>();
+            if (null == diamondScript.target || false == diamondScript.target.activeSelf)
             {
-                t.Go(gameObject);
+                diamondScript.Go(gameObject);
             }
         }
     }
@@ -277,11 +277,11 @@ public class PlayerControllerScript : MonoBehaviour
         Collider[] colliders = Physics.OverlapSphere(gameObject.transform.position, c.radius * transform.localScale.x, 1 << LayerMask.NameToLayer("Diamond"));
         for (int i = 0; i < colliders.Length; i++)
         {
-            DiamondSript t = colliders[i].gameObject.GetComponent<DiamondSript>();
+            DiamondSript diamondScript = colliders[i].gameObject.GetComponent<DiamondSript>();
             // Eats only unclaimed gems, gems whose target is gone, or gems flying to this player.
-            if (null == t.target || false == t.target.activeSelf || t.target == gameObject)
+            if (null == diamondScript.target || false == diamondScript.target.activeSelf || diamondScript.target == gameObject)
             {
-                if (false == t.onlyCanBeEatenAfterPassedTime)
+                if (false == diamondScript.onlyCanBeEatenAfterPassedTime)
                 {
                     GameInstance.instance.AddHp(colliders[i].gameObject.GetComponent<DiamondSript>().AddHp);
                     // Destroy takes effect at the end of the frame. The gem's OnDestroy then
