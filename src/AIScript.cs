@@ -308,7 +308,6 @@ public class AIScript : MonoBehaviour
             // It only pulls in diamonds not already claimed by a live object.
             if(null == diamondScript.target || !diamondScript.target.activeSelf)
             {
-                Vector3 direction = (overlaps[i].gameObject.transform.position - gameObject.transform.position).normalized;
                 diamondScript.Go(gameObject);
             }
         }

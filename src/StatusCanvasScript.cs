@@ -82,8 +82,6 @@ public class StatusCanvasScript : MonoBehaviour
                 else
                 {
                     //不超过一定距离则不显示小面板，只显示血条
-                    Vector2 anchorPos = Camera.main.WorldToScreenPoint(GameInstance.instance.ais[i].transform.position);
-                    float xLength = Mathf.Lerp(260, 640, GameInstance.instance.ais[i].hp / 2000f);
                 }
             }
         }
