@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>The jobs of a round, each driven from its start.</summary>
+/// <summary>What a round does, each part driven from its start.</summary>
 public class RoundTests : GameTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on.</summary>
+/// <summary>The rules that a round rests on.</summary>
 public class RuleTests : GameTest
 {
     [Fact]
