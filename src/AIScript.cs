@@ -326,7 +326,7 @@ public class AIScript : MonoBehaviour
                 // Flagged diamonds are left alone here even when inside the radius.
                 if(!diamondScript.onlyCanBeEatenAfterPassedTime)
                 {
-                    hp += overlaps[i].gameObject.GetComponent<DiamondSript>().AddHp;
+                    hp += diamondScript.AddHp;
                     Destroy(overlaps[i].gameObject);
                 }
             }

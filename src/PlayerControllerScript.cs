@@ -283,7 +283,7 @@ public class PlayerControllerScript : MonoBehaviour
             {
                 if (false == diamondScript.onlyCanBeEatenAfterPassedTime)
                 {
-                    GameInstance.instance.AddHp(colliders[i].gameObject.GetComponent<DiamondSript>().AddHp);
+                    GameInstance.instance.AddHp(diamondScript.AddHp);
                     // Destroy takes effect at the end of the frame. The gem's OnDestroy then
                     // removes it from its spawner.
                     GameObject.Destroy(colliders[i].gameObject);
